@@ -281,6 +281,8 @@ public class GameController : UnitySingleton<GameController>
     public void Continue()
     {
         timesContinue++;
+        // The run goes on, so the pending scene reload is cancelled as in Restart.
+        StopCoroutine("GameOverCR");
         LevelGenerator.instance.RestartFromWaypoint();
         StartCoroutine(ContinueCR());
         InterfaceController.instance.ShowTutorial(true);
