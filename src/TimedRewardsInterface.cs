@@ -125,6 +125,8 @@ public class TimedRewardsInterface : UnitySingleton<TimedRewardsInterface>
     {
         // Saves a back-dated claim time (now + timer − wait) so the next UpdateTimer rebuilds the
         // same remaining time. Example: 600 s left of an 1800 s wait saves now − 1200 s.
+        // Before the player is initialized the timer is unset, so the stored time is kept.
+        if (!isInitialized) return;
         PlayerPrefs.SetString(TIMED_REWARDS_TIME, DateTime.Now.Add(timer - TimeSpan.FromSeconds(coinsTimer)).ToString(FMT));
     }
 }

@@ -264,6 +264,13 @@ public class GameTests
 		Engine.Play(10);
 		game.gameObject.SendMessage("OnApplicationFocus", true);
 		Assert.InRange(TimedRewardsInterface.instance.timer.TotalSeconds, left - 1, left);
+		// Gone before the data is loaded, as when the app quits at once: the claim time stays.
+		Application.LoadLevel(0);
+		Engine.Play(0.02f);
+		UnityEngine.Object.Destroy(TimedRewardsInterface.instance);
+		Application.LoadLevel(0);
+		Engine.Play(0.1f);
+		Assert.InRange(TimedRewardsInterface.instance.timer.TotalSeconds, left - 1, left);
 	}
 
 	[Fact]
