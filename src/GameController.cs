@@ -60,7 +60,7 @@ public class GameController : UnitySingleton<GameController>
         SA_Singleton<AndroidNotificationManager>.instance.CancelAllLocalNotifications();
 
         //Make it so the app never goes idle and prevents the app from closing due to lack of in-game touching
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         //Listen for the Google Play connection result
         GooglePlayConnection.ActionConnectionResultReceived += ActionConnectionResultReceived;
